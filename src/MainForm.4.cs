@@ -1,0 +1,257 @@
+using FlexyUSSDWindows.Core;
+
+namespace FlexyUSSDWindows;
+
+public partial class MainForm
+{
+    private sealed partial class SettlementManagerContext
+    {
+        internal void RefreshSettlements()
+        {
+            List<ClientOperationEntry> operations = ClientOperationStore.Load();
+            List<PayerPaymentEntry> payments = PayerPaymentStore.Load();
+            List<PhonebookEntry> source = nv.phonebookEntries
+                .Where(IsClientListed)
+                .OrderBy((PhonebookEntry client) => MainForm.CalculateClientOutstandingBalance(client, operations, payments) <= decimal.Zero)
+                .ThenBy((PhonebookEntry client) => client.Name, StringComparer.CurrentCultureIgnoreCase)
+                .ToList();
+            accountsList.BeginUpdate();
+            paymentsList.BeginUpdate();
+            try
+            {
+                accountsList.Items.Clear();
+                paymentsList.Items.Clear();
+                decimal num = default(decimal);
+                foreach (PhonebookEntry client in source)
+                {
+                    HashSet<string> clientPhones = (from phone in MainForm.GetClientPhoneNumbers(client)
+                                                    select MainForm.GetComparablePhoneNumber(phone)).ToHashSet<string>(StringComparer.OrdinalIgnoreCase);
+                    decimal num2 = operations.Where((ClientOperationEntry operation) => clientPhones.Contains(MainForm.GetComparablePhoneNumber(operation.PhoneNumber))).Select(delegate (ClientOperationEntry operation)
+                    {
+                        decimal result;
+                        return MainForm.TryParseSentAmount(operation.SentAmount, out result) ? result : 0m;
+                    })
+                                  .Sum();
+                    decimal num3 = Math.Max(client.TotalSentAmount, num2);
+                    decimal num4 = payments.Where((PayerPaymentEntry payment) => clientPhones.Contains(MainForm.GetComparablePhoneNumber(payment.PhoneNumber)) || (string.IsNullOrWhiteSpace(payment.PhoneNumber) && string.Equals(payment.ClientName, client.Name, StringComparison.OrdinalIgnoreCase))).Sum((PayerPaymentEntry payment) => payment.Amount);
+                    decimal num5 = num3 - num4;
+                    num += num3;
+                    ListViewItem listViewItem = new ListViewItem(client.Name ?? string.Empty)
+                    {
+                        Tag = client
+                    };
+                    listViewItem.SubItems.Add(string.Join(" | ", from phone in MainForm.GetClientPhoneNumbers(client)
+                                                                 select MainForm.FormatPhoneNumberForDisplay(phone)));
+                    listViewItem.SubItems.Add(MainForm.DisplayPayer(nv.ResolveDeclaredPayerForClient(client)));
+                    listViewItem.SubItems.Add($"{num3:N2} DA");
+                    listViewItem.SubItems.Add($"{num4:N2} DA");
+                    listViewItem.SubItems.Add($"{num5:N2} DA");
+                    listViewItem.SubItems.Add((num5 > 0m) ? "NON PAYÉ" : "PAYÉ");
+                    if (num5 > 0m)
+                    {
+                        listViewItem.SubItems[5].ForeColor = Color.Firebrick;
+                        listViewItem.SubItems[6].ForeColor = Color.Firebrick;
+                    }
+                    else
+                    {
+                        listViewItem.SubItems[5].ForeColor = Color.ForestGreen;
+                        listViewItem.SubItems[6].ForeColor = Color.ForestGreen;
+                    }
+
+                    listViewItem.UseItemStyleForSubItems = false;
+                    accountsList.Items.Add(listViewItem);
+                }
+
+                List<PayerPaymentEntry> list = payments.Where(IsPaymentListed).ToList();
+                foreach (PayerPaymentEntry payerPaymentEntry in from payment in list
+                                                                orderby payment.Timestamp descending
+                                                                select payment)
+                {
+                    ListViewItem listViewItem2 = new ListViewItem(payerPaymentEntry.Timestamp.ToString("dd/MM/yyyy HH:mm"))
+                    {
+                        Tag = payerPaymentEntry
+                    };
+                    listViewItem2.SubItems.Add(payerPaymentEntry.PaymentType);
+                    listViewItem2.SubItems.Add(DisplayClient(payerPaymentEntry));
+                    listViewItem2.SubItems.Add(FormatPhoneNumberForDisplay(payerPaymentEntry.PhoneNumber));
+                    listViewItem2.SubItems.Add(DisplayPayer(payerPaymentEntry.Payer));
+                    listViewItem2.SubItems.Add($"{payerPaymentEntry.Amount:N2} DA");
+                    listViewItem2.SubItems.Add(payerPaymentEntry.Note ?? string.Empty);
+                    paymentsList.Items.Add(listViewItem2);
+                }
+
+                decimal num6 = list.Sum((PayerPaymentEntry payment) => payment.Amount);
+                ((Control)summaryLabel).Text = "Recharges : " + $"{num:N2} DA" + "   |   Règlements : " + $"{num6:N2} DA" + "   |   Reste : " + $"{num - num6:N2} DA";
+            }
+            finally
+            {
+                accountsList.EndUpdate();
+                paymentsList.EndUpdate();
+            }
+        }
+
+        internal bool IsClientListed(PhonebookEntry client)
+        {
+            return nx(nv.ResolveDeclaredPayerForClient(client));
+        }
+
+        internal bool IsPaymentListed(PayerPaymentEntry payment)
+        {
+            return nx(payment.Payer);
+        }
+
+        internal PhonebookEntry GetSelectedClient()
+        {
+            if (accountsList.SelectedItems.Count != 0)
+            {
+                return accountsList.SelectedItems[0].Tag as PhonebookEntry;
+            }
+            return null;
+        }
+
+        internal void OpenSettlementForSelectedClient(string type)
+        {
+            PhonebookEntry phonebookEntry = GetSelectedClient();
+            if (phonebookEntry == null)
+            {
+                MessageBox.Show("Sélectionnez d'abord un client dans le tableau.", "Gestion des règlements", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
+            else
+            {
+                nv.ShowClientSettlementDialog(phonebookEntry, type);
+                RefreshSettlements();
+            }
+        }
+
+        internal void OnRefreshClick(object sender, EventArgs e)
+        {
+            RefreshSettlements();
+        }
+
+        internal void OnSettlementClick(object sender, EventArgs e)
+        {
+            OpenSettlementForSelectedClient("REGLEMENT");
+        }
+
+        internal void OnDepositClick(object sender, EventArgs e)
+        {
+            OpenSettlementForSelectedClient("VERSEMENT");
+        }
+
+        internal void OnContextSettlementClick(object sender, EventArgs e)
+        {
+            OpenSettlementForSelectedClient("REGLEMENT");
+        }
+
+        internal void OnContextRefreshClick(object sender, EventArgs e)
+        {
+            RefreshSettlements();
+        }
+
+        internal void OnDeletePaymentClick(object sender, EventArgs e)
+        {
+            PayerPaymentEntry selectedPayment = (paymentsList.SelectedItems.Count == 0) ? null : (paymentsList.SelectedItems[0].Tag as PayerPaymentEntry);
+            if (selectedPayment == null)
+            {
+                MessageBox.Show("Sélectionnez un règlement dans l'historique.", "Gestion des règlements", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+
+            if (MessageBox.Show($"Supprimer le règlement de {selectedPayment.Amount:N2} DA pour {MainForm.DisplayClient(selectedPayment)} ?", "Confirmer la suppression", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+            {
+                List<PayerPaymentEntry> list = PayerPaymentStore.Load();
+                list.RemoveAll((PayerPaymentEntry payment) => payment.Id == selectedPayment.Id);
+                PayerPaymentStore.Save(list);
+                RefreshSettlements();
+            }
+        }
+
+        internal void OnSplitSizeChanged(object sender, EventArgs e)
+        {
+            int num = split.Height - 160 - split.SplitterWidth;
+            if (num >= 190)
+            {
+                split.SplitterDistance = Math.Clamp(315, 190, num);
+                split.Panel1MinSize = 190;
+                split.Panel2MinSize = 160;
+            }
+        }
+    }
+
+    private sealed class BackupManagerContext
+    {
+        public System.Windows.Forms.ListView listView;
+
+        public MainForm owner;
+
+        internal void RefreshBackupList()
+        {
+            listView.Items.Clear();
+            string phonebookBackupDirectory = GetPhonebookBackupDirectory();
+            Directory.CreateDirectory(phonebookBackupDirectory);
+            foreach (FileInfo item in (from x in new DirectoryInfo(phonebookBackupDirectory).GetFiles("*.json", SearchOption.TopDirectoryOnly)
+                                       orderby x.LastWriteTime descending
+                                       select x).ToList())
+            {
+                ListViewItem listViewItem = new ListViewItem(item.Name)
+                {
+                    Tag = item.FullName
+                };
+                listViewItem.SubItems.Add(item.LastWriteTime.ToString("yyyy-MM-dd HH:mm:ss"));
+                listViewItem.SubItems.Add(MainForm.GetPhonebookBackupContactCount(item.FullName).ToString());
+                listViewItem.SubItems.Add(((double)item.Length / 1024.0).ToString("F1"));
+                listView.Items.Add(listViewItem);
+            }
+        }
+
+        internal void OnRefreshClick(object sender, EventArgs e)
+        {
+            RefreshBackupList();
+        }
+
+        internal void OnRestoreClick(object sender, EventArgs e)
+        {
+            if (listView.SelectedItems.Count == 0)
+            {
+                MessageBox.Show("Select a backup file first.", "Backup Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+            if (!(listView.SelectedItems[0].Tag is string text) || string.IsNullOrWhiteSpace(text) || !File.Exists(text))
+            {
+                MessageBox.Show("Selected backup file does not exist.", "Backup Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                RefreshBackupList();
+                return;
+            }
+            owner.RestorePhonebookFromBackupFile(text);
+            RefreshBackupList();
+        }
+
+        internal void OnDeleteClick(object sender, EventArgs e)
+        {
+            if (listView.SelectedItems.Count == 0)
+            {
+                MessageBox.Show("Select a backup file first.", "Backup Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
+            if (!(listView.SelectedItems[0].Tag is string text) || string.IsNullOrWhiteSpace(text) || !File.Exists(text))
+            {
+                MessageBox.Show("Selected backup file does not exist.", "Backup Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                RefreshBackupList();
+                return;
+            }
+            if (MessageBox.Show("Delete backup file?\r\n" + text, "Backup Manager", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+            {
+                return;
+            }
+            try
+            {
+                File.Delete(text);
+                RefreshBackupList();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("Failed to delete backup: " + ex.Message, "Backup Manager", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+        }
+    }
+}
