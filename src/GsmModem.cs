@@ -72,12 +72,12 @@ public static class GsmModem
             }
         }
 
-        await portLock.WaitAsync();
+        await portLock.WaitAsync().ConfigureAwait(false);
         try
         {
             return await Task.Run(() =>
             {
-                using var port = new SerialPort(portName, 115200) { NewLine = "\r", Encoding = Encoding.UTF8, WriteTimeout = 5000 };
+                using var port = new SerialPort(portName, 115200) { NewLine = "\r", Encoding = Encoding.UTF8, ReadTimeout = 1000, WriteTimeout = 5000 };
                 try
                 {
                     port.Open();
@@ -89,7 +89,7 @@ public static class GsmModem
 
                 Exchange(port, "ATE0", Ok, answerTimeout);
                 return work(port);
-            });
+            }).ConfigureAwait(false);
         }
         finally
         {
@@ -105,7 +105,8 @@ public static class GsmModem
         DateTime deadline = DateTime.Now.AddMilliseconds(timeoutMilliseconds);
         while (DateTime.Now < deadline)
         {
-            reply.Append(port.ReadExisting());
+            // Mono's ReadExisting waits for a byte when none is there.
+            reply.Append(port.BytesToRead > 0 ? port.ReadExisting() : string.Empty);
             string text = reply.ToString();
             if (Regex.IsMatch(text, "(^|\\r\\n)(\\+CM[ES] )?ERROR"))
             {

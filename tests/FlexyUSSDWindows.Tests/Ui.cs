@@ -15,6 +15,7 @@ public sealed class Ui : IDisposable
     public Action<Form> Dialog = form => form.Close();
     private readonly HashSet<Form> seen = [];
     private readonly System.Windows.Forms.Timer watcher;
+    private readonly SynchronizationContext testContext = SynchronizationContext.Current;
 
     public Ui(Action<UssdSettings> configure = null)
     {
@@ -96,5 +97,6 @@ public sealed class Ui : IDisposable
     {
         watcher.Dispose();
         Form.Dispose();
+        SynchronizationContext.SetSynchronizationContext(testContext);
     }
 }
