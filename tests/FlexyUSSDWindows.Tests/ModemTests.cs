@@ -28,10 +28,10 @@ public class ModemTests
     }
 
     [Fact]
-    public async Task UssdThroughTheModemReturnsItsAnswerAndAnUnknownPortFails()
+    public void UssdThroughTheModemReturnsItsAnswerAndAnUnknownPortFails()
     {
-        Assert.Equal("Mobilis: votre solde est de 50 000,00 DA", await GsmModem.SendUssdAsync("/dev/ttyUSB91", "*632*01*1234#"));
-        var error = await Assert.ThrowsAsync<IOException>(() => GsmModem.SendUssdAsync("/dev/ttyUSB99", "*632*01*1234#"));
+        Assert.Equal("Mobilis: votre solde est de 50 000,00 DA", GsmModem.SendUssdAsync("/dev/ttyUSB91", "*632*01*1234#").Result);
+        var error = Assert.Throws<IOException>(() => GsmModem.SendUssdAsync("/dev/ttyUSB99", "*632*01*1234#").GetAwaiter().GetResult());
         Assert.Contains("/dev/ttyUSB99", error.Message);
     }
 

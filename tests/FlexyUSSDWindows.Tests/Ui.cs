@@ -91,6 +91,23 @@ public sealed class Ui : IDisposable
         return Messages[count - 1];
     }
 
+    // Types the path into a file dialog's name box and clicks its Save / Open button.
+    public static void ChooseFile(Form dialog, string path)
+    {
+        dialog.Controls.OfType<ComboBox>().Where(box => box.GetType() == typeof(ComboBox)).ElementAt(1).Text = path;
+        dialog.Controls.OfType<Button>().First(button => button.Text is "Save" or "Open").PerformClick();
+    }
+
+    public void AddContact(string name, string phone, string payer = "")
+    {
+        Type("nameTextBox", name);
+        Type("phoneTextBox", phone);
+        Type("payerTextBox", payer);
+        Click("addPhonebookButton");
+    }
+
+    public string[] Names() => Find<ListView>("phonebookListBox").Items.Cast<ListViewItem>().Select(item => item.Text).ToArray();
+
     public static string Modem(string op, string file) => File.ReadAllText(State + op + "-" + file);
 
     public void Dispose()
