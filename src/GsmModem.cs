@@ -23,7 +23,7 @@ public static class GsmModem
         {
             Exchange(port, "AT+CMGF=1", Ok, 3000);
             Exchange(port, $"AT+CMGS=\"{number}\"", ">", 5000);
-            return Exchange(port, text + "\x1A", Ok, 30000, echoCommand: false);
+            return Exchange(port, text + "\x1A", Ok, 30000, endLine: false);
         });
     }
 
@@ -97,10 +97,10 @@ public static class GsmModem
         }
     }
 
-    private static string Exchange(SerialPort port, string command, string answerPattern, int timeoutMilliseconds, bool echoCommand = true)
+    private static string Exchange(SerialPort port, string command, string answerPattern, int timeoutMilliseconds, bool endLine = true)
     {
         port.DiscardInBuffer();
-        port.Write(echoCommand ? command + "\r" : command);
+        port.Write(endLine ? command + "\r" : command);
         var reply = new StringBuilder();
         DateTime deadline = DateTime.Now.AddMilliseconds(timeoutMilliseconds);
         while (DateTime.Now < deadline)

@@ -80,7 +80,7 @@ public partial class MainForm
 
     private void ShowClientSettlementDialog(PhonebookEntry client, string type)
     {
-        using Form form = NewDialog("settlementForm", type + " - " + DisplayPayer(client.Name), 360, 120);
+        using Form form = NewDialog("settlementForm", type + " - " + client.Name, 360, 120);
         var amountBox = new TextBox { Name = "settlementAmountTextBox", Dock = DockStyle.Top };
         var noteBox = new TextBox { Name = "settlementNoteTextBox", Dock = DockStyle.Top };
         Button saveButton = NewButton("saveSettlementButton", "Enregistrer", (sender, e) =>

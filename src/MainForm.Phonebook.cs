@@ -47,15 +47,17 @@ public partial class MainForm
         phonebookListBox.EndUpdate();
     }
 
-    private bool IsNumberInPhonebook(string phoneNumber, List<PhonebookEntry> entries)
+    private bool IsNumberInPhonebook(string phoneNumber)
     {
         HashSet<string> numbers = GetClientPhoneNumbers(new PhonebookEntry { PhoneNumber = phoneNumber }).Select(GetComparablePhoneNumber).ToHashSet();
-        return entries.Any(entry => GetClientPhoneNumbers(entry).Any(number => numbers.Contains(GetComparablePhoneNumber(number))));
+        return phonebookEntries.Any(entry => GetClientPhoneNumbers(entry).Any(number => numbers.Contains(GetComparablePhoneNumber(number))));
     }
+
+    private PhonebookEntry SelectedPhonebookEntry => phonebookListBox.SelectedItems.Count == 0 ? null : phonebookListBox.SelectedItems[0].Tag as PhonebookEntry;
 
     private PhonebookEntry GetSelectedPhonebookEntry(string title)
     {
-        PhonebookEntry entry = phonebookListBox.SelectedItems.Count == 0 ? null : phonebookListBox.SelectedItems[0].Tag as PhonebookEntry;
+        PhonebookEntry entry = SelectedPhonebookEntry;
         if (entry == null)
         {
             MessageBox.Show("Select a contact first.", title, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -74,7 +76,7 @@ public partial class MainForm
             return;
         }
 
-        if (IsNumberInPhonebook(phone, phonebookEntries))
+        if (IsNumberInPhonebook(phone))
         {
             MessageBox.Show("This phone number is already in the phonebook.", "Phonebook", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             return;
@@ -110,7 +112,7 @@ public partial class MainForm
 
     private void phonebookListBox_SelectedIndexChanged(object sender, EventArgs e)
     {
-        if (phonebookListBox.SelectedItems.Count > 0 && phonebookListBox.SelectedItems[0].Tag is PhonebookEntry entry)
+        if (SelectedPhonebookEntry is PhonebookEntry entry)
         {
             nameTextBox.Text = entry.Name;
             payerTextBox.Text = entry.Payer;
@@ -217,7 +219,7 @@ public partial class MainForm
         foreach (string line in File.ReadAllLines(dialog.FileName, Encoding.UTF8).Where(line => line.Trim().Length > 0))
         {
             string[] fields = line.Split(';', '\t').Select(field => field.Trim()).ToArray();
-            if (fields.Length < 2 || fields[0].Length == 0 || GetComparablePhoneNumber(fields[1]).Length == 0 || IsNumberInPhonebook(fields[1], phonebookEntries))
+            if (fields.Length < 2 || fields[0].Length == 0 || GetComparablePhoneNumber(fields[1]).Length == 0 || IsNumberInPhonebook(fields[1]))
             {
                 skipped++;
                 continue;

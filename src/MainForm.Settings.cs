@@ -48,12 +48,13 @@ public partial class MainForm
                 continue;
             }
 
-            Control control;
             if (property.PropertyType == typeof(DateTime?))
             {
                 continue;
             }
-            else if (value is bool isChecked)
+
+            Control control;
+            if (value is bool isChecked)
             {
                 var checkBox = new CheckBox { Checked = isChecked };
                 readers.Add(() => { property.SetValue(target, checkBox.Checked); return null; });
@@ -108,7 +109,7 @@ public partial class MainForm
 
     private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
     {
-        MessageBox.Show($"{Text} (FlexyUSSDWindows) {Application.ProductVersion}\r\nFlexy USSD, soldes, SMS et répertoire clients.", "About", MessageBoxButtons.OK, MessageBoxIcon.Information);
+        MessageBox.Show($"{Text}\r\nFlexyUSSDWindows {Application.ProductVersion}", "About", MessageBoxButtons.OK, MessageBoxIcon.Information);
     }
 
     private void exitToolStripMenuItem_Click(object sender, EventArgs e) => Close();

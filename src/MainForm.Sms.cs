@@ -7,7 +7,7 @@ public partial class MainForm
 {
     private void sendSmsButton_Click(object sender, EventArgs e)
     {
-        PhonebookEntry entry = phonebookListBox.SelectedItems.Count == 0 ? null : phonebookListBox.SelectedItems[0].Tag as PhonebookEntry;
+        PhonebookEntry entry = SelectedPhonebookEntry;
         if (entry == null)
         {
             MessageBox.Show("Sélectionnez d'abord un contact.", "SMS", MessageBoxButtons.OK, MessageBoxIcon.Warning);

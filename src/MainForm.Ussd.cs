@@ -56,8 +56,9 @@ public partial class MainForm
             };
             button.Click += actions[i].Click;
             connectionGroupBox.Controls.Add(button);
-            djezzySoldButton = i == 3 ? button : djezzySoldButton;
         }
+
+        djezzySoldButton = (Button)connectionGroupBox.Controls["djezzySoldButton"];
 
         connectionGroupBox.Height = djezzySoldButton.Bottom + context.Scale(12);
     }
@@ -191,9 +192,9 @@ public partial class MainForm
             .Replace("{fournisseur}", ussdSettings.MobilisFournisseurCode).Replace("{pin}", pinTextBox.Text.Trim());
     }
 
-    private bool CheckPin(string template, string title)
+    private bool CheckPin(bool required, string title)
     {
-        if (template.Contains("{pin}") && string.IsNullOrWhiteSpace(pinTextBox.Text))
+        if (required && string.IsNullOrWhiteSpace(pinTextBox.Text))
         {
             MessageBox.Show("Enter the PIN code.", title, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             return false;
@@ -218,7 +219,7 @@ public partial class MainForm
             return;
         }
 
-        if (!CheckPin("{pin}", title))
+        if (!CheckPin(true, title))
         {
             return;
         }
@@ -267,7 +268,7 @@ public partial class MainForm
 
     private async Task SendUtilityAsync(string selectedOperator, string template, string title)
     {
-        if (!CheckPin(template, title))
+        if (!CheckPin(template.Contains("{pin}"), title))
         {
             return;
         }
@@ -295,7 +296,7 @@ public partial class MainForm
             _ => ussdSettings.DjezzySoldTemplate
         };
         string title = selectedOperator + " SOLD";
-        if (!CheckPin(template, title))
+        if (!CheckPin(template.Contains("{pin}"), title))
         {
             return;
         }
@@ -358,7 +359,7 @@ public partial class MainForm
         }
         catch (Exception ex)
         {
-            MessageBox.Show("Demande de crédit au fournisseur non envoyée : " + ex.Message, selectedOperator, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            MessageBox.Show("Supplier credit request not sent: " + ex.Message, selectedOperator, MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
     }
 
