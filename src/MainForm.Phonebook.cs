@@ -150,8 +150,7 @@ public partial class MainForm
     private void savePhonebookToolStripMenuItem_Click(object sender, EventArgs e)
     {
         SavePhonebook();
-        Directory.CreateDirectory(GetPhonebookBackupDirectory());
-        string backupPath = Path.Combine(GetPhonebookBackupDirectory(), $"phonebook-{DateTime.Now:yyyyMMdd-HHmmss}.json");
+        string backupPath = Path.Combine(Directory.CreateDirectory(GetPhonebookBackupDirectory()).FullName, $"phonebook-{DateTime.Now:yyyyMMdd-HHmmss}.json");
         File.Copy(PhonebookPath, backupPath, overwrite: true);
         MessageBox.Show("Phonebook saved.\r\nBackup: " + backupPath, "Save Phonebook", MessageBoxButtons.OK, MessageBoxIcon.Information);
     }

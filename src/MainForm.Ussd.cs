@@ -161,9 +161,8 @@ public partial class MainForm
         }
 
         UssdSettingsStore.Save(ussdSettings);
-        RefreshPorts();
         MessageBox.Show("Modems found:\r\n" + string.Join("\r\n", found), "Auto Detect", MessageBoxButtons.OK, MessageBoxIcon.Information);
-        await RefreshSignalLabelsAsync();
+        await ResetPortsAsync();
     }
 
     private async void refreshButton_Click(object sender, EventArgs e) => await ResetPortsAsync();
