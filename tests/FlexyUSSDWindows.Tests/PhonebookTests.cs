@@ -39,6 +39,9 @@ public class PhonebookTests
         ui.Type("amountTextBox", "300");
         ui.Click("usePhonebookButton");
         Assert.StartsWith("MOBILIS RECHARGE: Transfert de 300 DA vers 0661000001", ui.Message(5));
+        ui.Select("phonebookListBox", 1);
+        ui.Click("sendButton");
+        Assert.StartsWith("OOREDOO RECHARGE: Transfert de 300 DA vers 0551000002", ui.Message(6));
     }
 
     [Fact]

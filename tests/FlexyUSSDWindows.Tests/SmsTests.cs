@@ -38,7 +38,7 @@ public class SmsTests
         Assert.True(ui.Pump(() => rows.Count > 0));
         Assert.Equal(["MOBILIS", "0661000000", "Crédit reçu fournisseur", 20000m.ToString("N2") + " DA", "Versement de 20 000 DA effectué"],
             rows.Single(row => row[2] == "0661000000").Skip(1));
-        Assert.Equal("Autre", rows.Single(row => row[2] == "+213550000000")[3]);
+        Assert.Equal(["Autre", "", "Bonjour"], rows.Single(row => row[2] == "+213550000000").Skip(3));
         Assert.Equal("", Ui.Modem("MOBILIS", "inbox.txt"));
 
         rows.Clear();
