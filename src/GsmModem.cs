@@ -33,7 +33,7 @@ public static class GsmModem
         {
             Exchange(port, "AT+CMGF=1", Ok, 3000);
             string reply = Exchange(port, "AT+CMGL=\"ALL\"", Ok, 10000);
-            return Regex.Matches(reply, "\\+CMGL: *(\\d+),\"[^\"]*\",\"([^\"]*)\",[^,]*,\"([^\"]*)\"[^\\r\\n]*\\r\\n([\\s\\S]*?)(?=\\r\\n\\+CMGL:|\\r\\n(\\r\\n)?OK\\r\\n)")
+            return Regex.Matches(reply, "\\+CMGL: *(\\d+),\"[^\"]*\",\"([^\"]*)\",[^,]*,\"([^\"]*)\"[^\\r\\n]*\\r\\n([\\s\\S]*?)(?=\\r\\n\\+CMGL:|\\r\\n(?:\\r\\n)?OK\\r\\n)")
                 .Cast<Match>()
                 .Select(match => (int.Parse(match.Groups[1].Value), match.Groups[2].Value + " " + match.Groups[3].Value, match.Groups[4].Value))
                 .ToList();

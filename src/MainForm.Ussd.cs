@@ -211,7 +211,7 @@ public partial class MainForm
 
     private async Task SendTransferAsync(string selectedOperator, string template, string title, string amountText, string portName = null)
     {
-        string phone = GetComparablePhoneNumber(phoneTextBox.Text.Split('/')[0]);
+        string phone = GetComparablePhoneNumber(GetClientPhoneNumbers(new PhonebookEntry { PhoneNumber = phoneTextBox.Text }).FirstOrDefault());
         if (phone.Length == 0)
         {
             MessageBox.Show("Enter the phone number.", title, MessageBoxButtons.OK, MessageBoxIcon.Warning);
