@@ -7,7 +7,7 @@ public partial class MainForm
 {
     private sealed partial class SettlementManagerContext
     {
-        private readonly MainForm nv;
+        private readonly MainForm owner;
         private readonly ListView accountsList = NewListView("accountsList", "Client", "Numéros", "Payeur", "Recharges", "Règlements", "Reste", "Statut");
         private readonly ListView paymentsList = NewListView("paymentsList", "Date", "Type", "Client", "Numéro", "Payeur", "Montant", "Note");
         private readonly Label summaryLabel = new() { Name = "summaryLabel", Dock = DockStyle.Bottom, Height = 24 };
@@ -16,7 +16,7 @@ public partial class MainForm
 
         internal SettlementManagerContext(MainForm owner, Form form)
         {
-            nv = owner;
+            this.owner = owner;
             payerFilter.Items.Add("TOUS");
             payerFilter.Items.AddRange(owner.phonebookEntries.Select(client => DisplayPayer(owner.ResolveDeclaredPayerForClient(client)))
                 .Distinct(StringComparer.OrdinalIgnoreCase).OrderBy(payer => payer, StringComparer.CurrentCultureIgnoreCase).ToArray());
@@ -40,7 +40,7 @@ public partial class MainForm
             form.Controls.Add(toolbar);
         }
 
-        private bool nx(string payer)
+        private bool IsPayerShown(string payer)
         {
             return payerFilter.SelectedIndex <= 0 || string.Equals(DisplayPayer(payer), payerFilter.SelectedItem as string, StringComparison.OrdinalIgnoreCase);
         }

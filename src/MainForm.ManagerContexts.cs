@@ -10,7 +10,7 @@ public partial class MainForm
         {
             List<ClientOperationEntry> operations = ClientOperationStore.Load();
             List<PayerPaymentEntry> payments = PayerPaymentStore.Load();
-            List<PhonebookEntry> source = nv.phonebookEntries
+            List<PhonebookEntry> source = owner.phonebookEntries
                 .Where(IsClientListed)
                 .OrderBy((PhonebookEntry client) => MainForm.CalculateClientOutstandingBalance(client, operations, payments) <= decimal.Zero)
                 .ThenBy((PhonebookEntry client) => client.Name, StringComparer.CurrentCultureIgnoreCase)
@@ -42,7 +42,7 @@ public partial class MainForm
                     };
                     listViewItem.SubItems.Add(string.Join(" | ", from phone in MainForm.GetClientPhoneNumbers(client)
                                                                  select MainForm.FormatPhoneNumberForDisplay(phone)));
-                    listViewItem.SubItems.Add(MainForm.DisplayPayer(nv.ResolveDeclaredPayerForClient(client)));
+                    listViewItem.SubItems.Add(MainForm.DisplayPayer(owner.ResolveDeclaredPayerForClient(client)));
                     listViewItem.SubItems.Add($"{num3:N2} DA");
                     listViewItem.SubItems.Add($"{num4:N2} DA");
                     listViewItem.SubItems.Add($"{num5:N2} DA");
@@ -92,12 +92,12 @@ public partial class MainForm
 
         internal bool IsClientListed(PhonebookEntry client)
         {
-            return nx(nv.ResolveDeclaredPayerForClient(client));
+            return IsPayerShown(owner.ResolveDeclaredPayerForClient(client));
         }
 
         internal bool IsPaymentListed(PayerPaymentEntry payment)
         {
-            return nx(payment.Payer);
+            return IsPayerShown(payment.Payer);
         }
 
         internal PhonebookEntry GetSelectedClient()
@@ -118,7 +118,7 @@ public partial class MainForm
             }
             else
             {
-                nv.ShowClientSettlementDialog(phonebookEntry, type);
+                owner.ShowClientSettlementDialog(phonebookEntry, type);
                 RefreshSettlements();
             }
         }
