@@ -10,7 +10,7 @@ public partial class MainForm
         {
             List<ClientOperationEntry> operations = ClientOperationStore.Load();
             List<PayerPaymentEntry> payments = PayerPaymentStore.Load();
-            List<PhonebookEntry> source = owner.phonebookEntries
+            List<PhonebookEntry> listedClients = owner.phonebookEntries
                 .Where(IsClientListed)
                 .OrderBy((PhonebookEntry client) => MainForm.CalculateClientOutstandingBalance(client, operations, payments) <= decimal.Zero)
                 .ThenBy((PhonebookEntry client) => client.Name, StringComparer.CurrentCultureIgnoreCase)
@@ -21,67 +21,63 @@ public partial class MainForm
             {
                 accountsList.Items.Clear();
                 paymentsList.Items.Clear();
-                decimal num = default(decimal);
-                foreach (PhonebookEntry client in source)
+                decimal totalRecharged = 0m;
+                foreach (PhonebookEntry client in listedClients)
                 {
                     HashSet<string> clientPhones = (from phone in MainForm.GetClientPhoneNumbers(client)
                                                     select MainForm.GetComparablePhoneNumber(phone)).ToHashSet<string>(StringComparer.OrdinalIgnoreCase);
-                    decimal num2 = operations.Where((ClientOperationEntry operation) => clientPhones.Contains(MainForm.GetComparablePhoneNumber(operation.PhoneNumber))).Select(delegate (ClientOperationEntry operation)
-                    {
-                        decimal result;
-                        return MainForm.TryParseSentAmount(operation.SentAmount, out result) ? result : 0m;
-                    })
-                                  .Sum();
-                    decimal num3 = Math.Max(client.TotalSentAmount, num2);
-                    decimal num4 = payments.Where((PayerPaymentEntry payment) => clientPhones.Contains(MainForm.GetComparablePhoneNumber(payment.PhoneNumber)) || (string.IsNullOrWhiteSpace(payment.PhoneNumber) && string.Equals(payment.ClientName, client.Name, StringComparison.OrdinalIgnoreCase))).Sum((PayerPaymentEntry payment) => payment.Amount);
-                    decimal num5 = num3 - num4;
-                    num += num3;
-                    ListViewItem listViewItem = new ListViewItem(client.Name ?? string.Empty)
+                    decimal sent = operations.Where((ClientOperationEntry operation) => clientPhones.Contains(MainForm.GetComparablePhoneNumber(operation.PhoneNumber))).Select((ClientOperationEntry operation) => MainForm.TryParseSentAmount(operation.SentAmount, out decimal result) ? result : 0m)
+                        .Sum();
+                    decimal recharged = Math.Max(client.TotalSentAmount, sent);
+                    decimal paid = payments.Where((PayerPaymentEntry payment) => clientPhones.Contains(MainForm.GetComparablePhoneNumber(payment.PhoneNumber)) || (string.IsNullOrWhiteSpace(payment.PhoneNumber) && string.Equals(payment.ClientName, client.Name, StringComparison.OrdinalIgnoreCase))).Sum((PayerPaymentEntry payment) => payment.Amount);
+                    decimal remaining = recharged - paid;
+                    totalRecharged += recharged;
+                    ListViewItem accountItem = new ListViewItem(client.Name ?? string.Empty)
                     {
                         Tag = client
                     };
-                    listViewItem.SubItems.Add(string.Join(" | ", from phone in MainForm.GetClientPhoneNumbers(client)
+                    accountItem.SubItems.Add(string.Join(" | ", from phone in MainForm.GetClientPhoneNumbers(client)
                                                                  select MainForm.FormatPhoneNumberForDisplay(phone)));
-                    listViewItem.SubItems.Add(MainForm.DisplayPayer(owner.ResolveDeclaredPayerForClient(client)));
-                    listViewItem.SubItems.Add($"{num3:N2} DA");
-                    listViewItem.SubItems.Add($"{num4:N2} DA");
-                    listViewItem.SubItems.Add($"{num5:N2} DA");
-                    listViewItem.SubItems.Add((num5 > 0m) ? "NON PAYÉ" : "PAYÉ");
-                    if (num5 > 0m)
+                    accountItem.SubItems.Add(MainForm.DisplayPayer(owner.ResolveDeclaredPayerForClient(client)));
+                    accountItem.SubItems.Add($"{recharged:N2} DA");
+                    accountItem.SubItems.Add($"{paid:N2} DA");
+                    accountItem.SubItems.Add($"{remaining:N2} DA");
+                    accountItem.SubItems.Add((remaining > 0m) ? "NON PAYÉ" : "PAYÉ");
+                    if (remaining > 0m)
                     {
-                        listViewItem.SubItems[5].ForeColor = Color.Firebrick;
-                        listViewItem.SubItems[6].ForeColor = Color.Firebrick;
+                        accountItem.SubItems[5].ForeColor = Color.Firebrick;
+                        accountItem.SubItems[6].ForeColor = Color.Firebrick;
                     }
                     else
                     {
-                        listViewItem.SubItems[5].ForeColor = Color.ForestGreen;
-                        listViewItem.SubItems[6].ForeColor = Color.ForestGreen;
+                        accountItem.SubItems[5].ForeColor = Color.ForestGreen;
+                        accountItem.SubItems[6].ForeColor = Color.ForestGreen;
                     }
 
-                    listViewItem.UseItemStyleForSubItems = false;
-                    accountsList.Items.Add(listViewItem);
+                    accountItem.UseItemStyleForSubItems = false;
+                    accountsList.Items.Add(accountItem);
                 }
 
-                List<PayerPaymentEntry> list = payments.Where(IsPaymentListed).ToList();
-                foreach (PayerPaymentEntry payerPaymentEntry in from payment in list
+                List<PayerPaymentEntry> listedPayments = payments.Where(IsPaymentListed).ToList();
+                foreach (PayerPaymentEntry payerPaymentEntry in from payment in listedPayments
                                                                 orderby payment.Timestamp descending
                                                                 select payment)
                 {
-                    ListViewItem listViewItem2 = new ListViewItem(payerPaymentEntry.Timestamp.ToString("dd/MM/yyyy HH:mm"))
+                    ListViewItem paymentItem = new ListViewItem(payerPaymentEntry.Timestamp.ToString("dd/MM/yyyy HH:mm"))
                     {
                         Tag = payerPaymentEntry
                     };
-                    listViewItem2.SubItems.Add(payerPaymentEntry.PaymentType);
-                    listViewItem2.SubItems.Add(DisplayClient(payerPaymentEntry));
-                    listViewItem2.SubItems.Add(FormatPhoneNumberForDisplay(payerPaymentEntry.PhoneNumber));
-                    listViewItem2.SubItems.Add(DisplayPayer(payerPaymentEntry.Payer));
-                    listViewItem2.SubItems.Add($"{payerPaymentEntry.Amount:N2} DA");
-                    listViewItem2.SubItems.Add(payerPaymentEntry.Note ?? string.Empty);
-                    paymentsList.Items.Add(listViewItem2);
+                    paymentItem.SubItems.Add(payerPaymentEntry.PaymentType);
+                    paymentItem.SubItems.Add(DisplayClient(payerPaymentEntry));
+                    paymentItem.SubItems.Add(FormatPhoneNumberForDisplay(payerPaymentEntry.PhoneNumber));
+                    paymentItem.SubItems.Add(DisplayPayer(payerPaymentEntry.Payer));
+                    paymentItem.SubItems.Add($"{payerPaymentEntry.Amount:N2} DA");
+                    paymentItem.SubItems.Add(payerPaymentEntry.Note ?? string.Empty);
+                    paymentsList.Items.Add(paymentItem);
                 }
 
-                decimal num6 = list.Sum((PayerPaymentEntry payment) => payment.Amount);
-                ((Control)summaryLabel).Text = "Recharges : " + $"{num:N2} DA" + "   |   Règlements : " + $"{num6:N2} DA" + "   |   Reste : " + $"{num - num6:N2} DA";
+                decimal totalPaid = listedPayments.Sum((PayerPaymentEntry payment) => payment.Amount);
+                summaryLabel.Text = "Recharges : " + $"{totalRecharged:N2} DA" + "   |   Règlements : " + $"{totalPaid:N2} DA" + "   |   Reste : " + $"{totalRecharged - totalPaid:N2} DA";
             }
             finally
             {
