@@ -10,7 +10,7 @@ public partial class MainForm
 
         internal int Scale(int value)
         {
-            return (int)Math.Round((double)(value * dpiScale));
+            return (int)Math.Round(value * dpiScale);
         }
 
         internal async void OnFactureClick(object sender, EventArgs e)

@@ -155,9 +155,9 @@ public partial class MainForm
 
             if (MessageBox.Show($"Supprimer le règlement de {selectedPayment.Amount:N2} DA pour {MainForm.DisplayClient(selectedPayment)} ?", "Confirmer la suppression", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
             {
-                List<PayerPaymentEntry> list = PayerPaymentStore.Load();
-                list.RemoveAll((PayerPaymentEntry payment) => payment.Id == selectedPayment.Id);
-                PayerPaymentStore.Save(list);
+                List<PayerPaymentEntry> payments = PayerPaymentStore.Load();
+                payments.RemoveAll((PayerPaymentEntry payment) => payment.Id == selectedPayment.Id);
+                PayerPaymentStore.Save(payments);
                 RefreshSettlements();
             }
         }
@@ -195,7 +195,7 @@ public partial class MainForm
                 };
                 listViewItem.SubItems.Add(item.LastWriteTime.ToString("yyyy-MM-dd HH:mm:ss"));
                 listViewItem.SubItems.Add(MainForm.GetPhonebookBackupContactCount(item.FullName).ToString());
-                listViewItem.SubItems.Add(((double)item.Length / 1024.0).ToString("F1"));
+                listViewItem.SubItems.Add((item.Length / 1024.0).ToString("F1"));
                 listView.Items.Add(listViewItem);
             }
         }
@@ -212,13 +212,13 @@ public partial class MainForm
                 MessageBox.Show("Select a backup file first.", "Backup Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
-            if (!(listView.SelectedItems[0].Tag is string text) || string.IsNullOrWhiteSpace(text) || !File.Exists(text))
+            if (!(listView.SelectedItems[0].Tag is string path) || string.IsNullOrWhiteSpace(path) || !File.Exists(path))
             {
                 MessageBox.Show("Selected backup file does not exist.", "Backup Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 RefreshBackupList();
                 return;
             }
-            owner.RestorePhonebookFromBackupFile(text);
+            owner.RestorePhonebookFromBackupFile(path);
             RefreshBackupList();
         }
 
@@ -229,19 +229,19 @@ public partial class MainForm
                 MessageBox.Show("Select a backup file first.", "Backup Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return;
             }
-            if (!(listView.SelectedItems[0].Tag is string text) || string.IsNullOrWhiteSpace(text) || !File.Exists(text))
+            if (!(listView.SelectedItems[0].Tag is string path) || string.IsNullOrWhiteSpace(path) || !File.Exists(path))
             {
                 MessageBox.Show("Selected backup file does not exist.", "Backup Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 RefreshBackupList();
                 return;
             }
-            if (MessageBox.Show("Delete backup file?\r\n" + text, "Backup Manager", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+            if (MessageBox.Show("Delete backup file?\r\n" + path, "Backup Manager", MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
             {
                 return;
             }
             try
             {
-                File.Delete(text);
+                File.Delete(path);
                 RefreshBackupList();
             }
             catch (Exception ex)
