@@ -8,9 +8,6 @@ using Microsoft.Win32;
 
 namespace FlexyUSSDWindows;
 
-// ============================================================================================
-// MAIN WINDOWS DESKTOP FORM
-// ============================================================================================
 public partial class MainForm : Form
 {
     private void InitializeComponent()
