@@ -12,8 +12,8 @@ public partial class MainForm
             List<PayerPaymentEntry> payments = PayerPaymentStore.Load();
             List<PhonebookEntry> listedClients = owner.phonebookEntries
                 .Where(IsClientListed)
-                .OrderBy((PhonebookEntry client) => MainForm.CalculateClientOutstandingBalance(client, operations, payments) <= decimal.Zero)
-                .ThenBy((PhonebookEntry client) => client.Name, StringComparer.CurrentCultureIgnoreCase)
+                .OrderBy(client => CalculateClientOutstandingBalance(client, operations, payments) <= decimal.Zero)
+                .ThenBy(client => client.Name, StringComparer.CurrentCultureIgnoreCase)
                 .ToList();
             accountsList.BeginUpdate();
             paymentsList.BeginUpdate();
@@ -24,21 +24,21 @@ public partial class MainForm
                 decimal totalRecharged = 0m;
                 foreach (PhonebookEntry client in listedClients)
                 {
-                    HashSet<string> clientPhones = (from phone in MainForm.GetClientPhoneNumbers(client)
-                                                    select MainForm.GetComparablePhoneNumber(phone)).ToHashSet<string>(StringComparer.OrdinalIgnoreCase);
-                    decimal sent = operations.Where((ClientOperationEntry operation) => clientPhones.Contains(MainForm.GetComparablePhoneNumber(operation.PhoneNumber))).Select((ClientOperationEntry operation) => MainForm.TryParseSentAmount(operation.SentAmount, out decimal result) ? result : 0m)
+                    HashSet<string> clientPhones = (from phone in GetClientPhoneNumbers(client)
+                                                    select GetComparablePhoneNumber(phone)).ToHashSet(StringComparer.OrdinalIgnoreCase);
+                    decimal sent = operations.Where(operation => clientPhones.Contains(GetComparablePhoneNumber(operation.PhoneNumber))).Select(operation => TryParseSentAmount(operation.SentAmount, out decimal result) ? result : 0m)
                         .Sum();
                     decimal recharged = Math.Max(client.TotalSentAmount, sent);
-                    decimal paid = payments.Where((PayerPaymentEntry payment) => clientPhones.Contains(MainForm.GetComparablePhoneNumber(payment.PhoneNumber)) || (string.IsNullOrWhiteSpace(payment.PhoneNumber) && string.Equals(payment.ClientName, client.Name, StringComparison.OrdinalIgnoreCase))).Sum((PayerPaymentEntry payment) => payment.Amount);
+                    decimal paid = payments.Where(payment => clientPhones.Contains(GetComparablePhoneNumber(payment.PhoneNumber)) || (string.IsNullOrWhiteSpace(payment.PhoneNumber) && string.Equals(payment.ClientName, client.Name, StringComparison.OrdinalIgnoreCase))).Sum(payment => payment.Amount);
                     decimal remaining = recharged - paid;
                     totalRecharged += recharged;
                     ListViewItem accountItem = new ListViewItem(client.Name ?? string.Empty)
                     {
                         Tag = client
                     };
-                    accountItem.SubItems.Add(string.Join(" | ", from phone in MainForm.GetClientPhoneNumbers(client)
-                                                                 select MainForm.FormatPhoneNumberForDisplay(phone)));
-                    accountItem.SubItems.Add(MainForm.DisplayPayer(owner.ResolveDeclaredPayerForClient(client)));
+                    accountItem.SubItems.Add(string.Join(" | ", from phone in GetClientPhoneNumbers(client)
+                                                                 select FormatPhoneNumberForDisplay(phone)));
+                    accountItem.SubItems.Add(DisplayPayer(owner.ResolveDeclaredPayerForClient(client)));
                     accountItem.SubItems.Add($"{recharged:N2} DA");
                     accountItem.SubItems.Add($"{paid:N2} DA");
                     accountItem.SubItems.Add($"{remaining:N2} DA");
@@ -76,7 +76,7 @@ public partial class MainForm
                     paymentsList.Items.Add(paymentItem);
                 }
 
-                decimal totalPaid = listedPayments.Sum((PayerPaymentEntry payment) => payment.Amount);
+                decimal totalPaid = listedPayments.Sum(payment => payment.Amount);
                 summaryLabel.Text = "Recharges : " + $"{totalRecharged:N2} DA" + "   |   Règlements : " + $"{totalPaid:N2} DA" + "   |   Reste : " + $"{totalRecharged - totalPaid:N2} DA";
             }
             finally
@@ -153,10 +153,10 @@ public partial class MainForm
                 return;
             }
 
-            if (MessageBox.Show($"Supprimer le règlement de {selectedPayment.Amount:N2} DA pour {MainForm.DisplayClient(selectedPayment)} ?", "Confirmer la suppression", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+            if (MessageBox.Show($"Supprimer le règlement de {selectedPayment.Amount:N2} DA pour {DisplayClient(selectedPayment)} ?", "Confirmer la suppression", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
             {
                 List<PayerPaymentEntry> payments = PayerPaymentStore.Load();
-                payments.RemoveAll((PayerPaymentEntry payment) => payment.Id == selectedPayment.Id);
+                payments.RemoveAll(payment => payment.Id == selectedPayment.Id);
                 PayerPaymentStore.Save(payments);
                 RefreshSettlements();
             }
@@ -194,7 +194,7 @@ public partial class MainForm
                     Tag = item.FullName
                 };
                 listViewItem.SubItems.Add(item.LastWriteTime.ToString("yyyy-MM-dd HH:mm:ss"));
-                listViewItem.SubItems.Add(MainForm.GetPhonebookBackupContactCount(item.FullName).ToString());
+                listViewItem.SubItems.Add(GetPhonebookBackupContactCount(item.FullName).ToString());
                 listViewItem.SubItems.Add((item.Length / 1024.0).ToString("F1"));
                 listView.Items.Add(listViewItem);
             }
