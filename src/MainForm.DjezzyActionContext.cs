@@ -2,7 +2,7 @@ namespace FlexyUSSDWindows;
 
 public partial class MainForm
 {
-    private sealed partial class DjezzyActionContext
+    private sealed class DjezzyActionContext
     {
         public float dpiScale;
 
