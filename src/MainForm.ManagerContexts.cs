@@ -164,10 +164,10 @@ public partial class MainForm
 
         internal void OnSplitSizeChanged(object sender, EventArgs e)
         {
-            int num = split.Height - 160 - split.SplitterWidth;
-            if (num >= 190)
+            int maximumDistance = split.Height - 160 - split.SplitterWidth;
+            if (maximumDistance >= 190)
             {
-                split.SplitterDistance = Math.Clamp(315, 190, num);
+                split.SplitterDistance = Math.Clamp(315, 190, maximumDistance);
                 split.Panel1MinSize = 190;
                 split.Panel2MinSize = 160;
             }
